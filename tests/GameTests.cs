@@ -112,14 +112,12 @@ public class GameTests
     string last = Run("z 30");
     Assert.Contains("Wheel plays break", last);
     Assert.DoesNotContain("Crate(Clone) plays hit", last);
-    Assert.Equal(KilledLayer, Find("Crate(Clone)").layer);
+    Assert.Equal(Program.KilledLayer, Find("Crate(Clone)").layer);
     Assert.NotNull(Find("Explosion(Clone)"));
     Run("80");
     Assert.Null(Find("Crate(Clone)"));
     Assert.Null(Find("Explosion(Clone)"));
   }
-
-  private const int KilledLayer = Program.KilledLayer;
 
   [Fact]
   public void NakedMenFallChaseHopCratesAndAreStunned()
@@ -133,7 +131,7 @@ public class GameTests
     Assert.Equal(-1, man.transform.localScale.x);
     Assert.InRange(man.transform.position.x, player + 0.9f, player + 1.5f);
     Assert.Contains("NakedMan(Clone) triggers Stunned", Run("z 30"));
-    Assert.Equal(KilledLayer, man.layer);
+    Assert.Equal(Program.KilledLayer, man.layer);
     Assert.Contains("NakedMan(Clone) triggers Awake", Run("130"));
     Assert.Equal(Program.NakedManLayer, man.layer);
   }

@@ -23,12 +23,19 @@ namespace UnityEngine
 
     internal Vector2 Min
     {
-      get { return new Vector2(transform.position.x - Extents.x, transform.position.y - Extents.y); }
+      get { return Corner(-1); }
     }
 
     internal Vector2 Max
     {
-      get { return new Vector2(transform.position.x + Extents.x, transform.position.y + Extents.y); }
+      get { return Corner(1); }
+    }
+
+    private Vector2 Corner(float side)
+    {
+      Vector3 center = transform.position;
+      Vector2 extents = Extents;
+      return new Vector2(center.x + side * extents.x, center.y + side * extents.y);
     }
   }
 
@@ -38,7 +45,11 @@ namespace UnityEngine
 
     internal override Vector2 Extents
     {
-      get { return new Vector2(Mathf.Abs(size.x * transform.Scale.x) / 2, Mathf.Abs(size.y * transform.Scale.y) / 2); }
+      get
+      {
+        Vector3 scale = transform.Scale;
+        return new Vector2(Mathf.Abs(size.x * scale.x) / 2, Mathf.Abs(size.y * scale.y) / 2);
+      }
     }
   }
 
