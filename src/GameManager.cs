@@ -42,8 +42,8 @@ public class GameManager : MonoBehaviour
   private void Update()
   {
     // Checked every frame, so once the camera is past ReadyPosition the state is forced to "Ready"
-    // each frame unless a later line overrides it.
-    if(Camera.CameraReady())
+    // each frame, the end state aside, unless a later line overrides it.
+    if(Camera.CameraReady() && GameState != "TheEnd")
     {
       GameState = "Ready";
     }
@@ -53,7 +53,7 @@ public class GameManager : MonoBehaviour
     }
     // A destroyed GameStarter is what moves the game into "Play"; this runs after the Ready check
     // and wins over it.
-    if(GameStarter == null)
+    if(GameStarter == null && GameState != "TheEnd")
     {
       GameState = "Play";
     }

@@ -70,7 +70,7 @@ public class PlayerController : MonoBehaviour
         }
       _animator.SetBool("Running", true);
       // Facing follows the raw axis sign, -1 or 1.
-      transform.localScale = new Vector3(horizontalMovementDirection,1,1);
+      transform.localScale = new Vector3(System.Math.Sign(horizontalMovementDirection),1,1);
       // Steps sound every walkSfxTime seconds of held input, but only while grounded.
       walkSfxCooldown -= Time.deltaTime;
 

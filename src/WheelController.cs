@@ -9,7 +9,6 @@ public class WheelController : MonoBehaviour
   private Rigidbody2D _rigidbody;
   private AudioSource _audio;
 
-  [SerializeField]
   private void Start()
   {
     _rigidbody = GetComponent<Rigidbody2D>();

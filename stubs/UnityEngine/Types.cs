@@ -88,10 +88,6 @@ namespace UnityEngine
     }
   }
 
-  public class SerializeField : System.Attribute
-  {
-  }
-
   public static class Mathf
   {
     public static float Abs(float f)
