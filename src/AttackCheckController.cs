@@ -8,8 +8,7 @@ public class AttackCheckController : MonoBehaviour
   /// </summary>
   private void OnTriggerEnter2D(Collider2D other)
   {
-    GameObject other_gameobject = other.gameObject;
-    ObstacleController obstacle = other_gameobject.GetComponent<ObstacleController>();
+    ObstacleController obstacle = other.gameObject.GetComponent<ObstacleController>();
     if (obstacle == null)
     {
       return;

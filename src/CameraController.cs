@@ -81,8 +81,7 @@ public class CameraController : MonoBehaviour
   }
   public void SetCameraY(float y)
   {
-    Vector3 current = new Vector3(transform.position.x, y, transform.position.z);
-    transform.position = current;
+    transform.position = new Vector3(transform.position.x, y, transform.position.z);
   }
 
   public bool CameraReady()

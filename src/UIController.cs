@@ -29,7 +29,7 @@ public class UIController : MonoBehaviour
     if (PlayerTransform == null)
       return;
     // Shows the truncated player x as score during Play and 0 otherwise.
-    int score = (int)PlayerTransform.transform.position.x;
+    int score = (int)PlayerTransform.position.x;
     if(GameManager.instance.GameState != "Play")
     {
       score = 0;
