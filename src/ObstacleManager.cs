@@ -45,7 +45,7 @@ public class ObstacleManager : MonoBehaviour
     if ((_nextPosition - PlayerTransform.position).magnitude <= SpawnDistance)
     {
       int obstacleID = UnityEngine.Random.Range(0, ObstaclePrefabs.Length);
-      GameObject obstacle = Instantiate(ObstaclePrefabs[obstacleID], _nextPosition, Quaternion.identity) as GameObject;
+      GameObject obstacle = Instantiate(ObstaclePrefabs[obstacleID], _nextPosition, Quaternion.identity);
       if (obstacle != null)
       {
         // Integer Random.Range excludes the max, giving -1 or 0, mapped to -1 or 1 for a random

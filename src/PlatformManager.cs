@@ -46,7 +46,7 @@ public class PlatformManager : MonoBehaviour
       if (_tiles.Exists(m => System.Math.Abs(m.transform.position.x - spawnPosition.x) < 0.9))
         continue;
       int tileID = UnityEngine.Random.Range(0, GroundTilePrefabs.Length);
-      GameObject tile = Instantiate(GroundTilePrefabs[tileID], spawnPosition, Quaternion.identity) as GameObject;
+      GameObject tile = Instantiate(GroundTilePrefabs[tileID], spawnPosition, Quaternion.identity);
       if(tile == null)
       {
         return;
@@ -70,10 +70,10 @@ public class PlatformManager : MonoBehaviour
         changeSide2 = changeSide2 < 0 ? -1 : 1;
         int changeSide3 = Random.Range(-1,1);
         changeSide3 = changeSide3 < 0 ? -1 : 1;
-        GameObject tile2 = Instantiate(fillerTile, fillerSpawnPosition, Quaternion.identity) as GameObject;
+        GameObject tile2 = Instantiate(fillerTile, fillerSpawnPosition, Quaternion.identity);
         if(tile2 != null)
         {
-          tile2.transform.localScale = new Vector3(changeSide2, changeSide3, 1); ;
+          tile2.transform.localScale = new Vector3(changeSide2, changeSide3, 1);
           if (PlatformTileContainer != null)
           {
             tile2.transform.SetParent(PlatformTileContainer);
