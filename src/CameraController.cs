@@ -75,7 +75,6 @@ public class CameraController : MonoBehaviour
     if(newPosition.x - LeftLimit < LeftBorderTransform.position.x || GameManager.instance.GameState != "Play")
     {
       newPosition = new Vector3(LeftBorderTransform.position.x + LeftLimit, newPosition.y, newPosition.z);
-      transform.position = newPosition;
     }
     transform.position = newPosition;
   }
