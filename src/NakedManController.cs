@@ -68,10 +68,10 @@ public class NakedManController : ObstacleController
 
     _rigidbody.velocity = new Vector2(velocity, _rigidbody.velocity.y);
 
-    RaycastHit2D hit = Physics2D.Linecast(transform.position, ObstacleCheck.position, ObstacleLayerMask);
-    RaycastHit2D hit2 = Physics2D.Linecast(transform.position, GroundCheck.position, GroundLayerMask);
+    RaycastHit2D obstacleHit = Physics2D.Linecast(transform.position, ObstacleCheck.position, ObstacleLayerMask);
+    RaycastHit2D groundHit = Physics2D.Linecast(transform.position, GroundCheck.position, GroundLayerMask);
     // Jumps only when an obstacle is ahead and ground is below, so it cannot jump again mid-air.
-    if(hit.transform != null && hit2.transform != null)
+    if(obstacleHit.transform != null && groundHit.transform != null)
     {
       _audio.PlayOneShot(jump);
       _rigidbody.velocity = new Vector2(_rigidbody.velocity.x, JumpVelocity);

@@ -51,8 +51,8 @@ public class ObstacleController : MonoBehaviour
   {
     if (explostionParticle != null)
     {
-      GameObject explostion = Instantiate(explostionParticle, transform.position, Quaternion.identity);
-      Destroy(explostion, explostionTime);
+      GameObject explosion = Instantiate(explostionParticle, transform.position, Quaternion.identity);
+      Destroy(explosion, explostionTime);
     }
     if(_animator != null)
     {
